@@ -1,0 +1,10 @@
+namespace ObviTec.Services
+{
+    /// <summary>
+    /// Opens the device photo library.
+    /// </summary>
+    public interface IPhotoLibrary
+    {
+        void Show();
+    }
+}

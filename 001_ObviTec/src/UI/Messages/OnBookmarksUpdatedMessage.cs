@@ -1,0 +1,9 @@
+namespace ObviTec.UI.Messages
+{
+    /// <summary>
+    /// Sent after a bookmark is created or deleted so lists can reload.
+    /// </summary>
+    public class OnBookmarksUpdatedMessage
+    {
+    }
+}

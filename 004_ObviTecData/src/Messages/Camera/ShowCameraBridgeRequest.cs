@@ -1,0 +1,9 @@
+namespace ObviTec.Data.Messages.Camera
+{
+    /// <summary>
+    /// Bridge request to open the camera; Model holds any payload.
+    /// </summary>
+    public class ShowCameraBridgeRequest : BridgeRequestBase
+    {
+    }
+}

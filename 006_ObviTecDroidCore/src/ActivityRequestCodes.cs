@@ -1,0 +1,10 @@
+namespace ObviTec.Droid.Core
+{
+    /// <summary>
+    /// Codes for matching StartActivityForResult results in OnActivityResult.
+    /// </summary>
+    public enum ActivityRequestCodes
+    {
+        PhotoLibrarySelectPhoto = 1
+    }
+}
