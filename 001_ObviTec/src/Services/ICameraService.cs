@@ -31,7 +31,7 @@ namespace ObviTec.Services
         /// <summary>
         /// The reacquire flag relates to ShouldReacquire.
         /// </summary>
-        void StopSession(bool reacquire = false);
+        void StopSession(bool allowReacquire = false);
         Task<string> TakePicture();
     }
 }

@@ -1,0 +1,13 @@
+using System;
+
+namespace ObviTec.UI.Views
+{
+    public partial class BookmarksPage : PageBase
+    {
+        public BookmarksPage(Type viewModelType)
+            : base(viewModelType)
+        {
+            InitializeComponent();
+        }
+    }
+}

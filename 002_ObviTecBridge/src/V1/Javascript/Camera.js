@@ -1,0 +1,1 @@
+NativeBridge.module('Camera', ['ShowCamera', 'CloseCamera'], ['takePicture']);

@@ -1,0 +1,1 @@
+NativeBridge.module('Keyboard', ['ShowKeyboardOnFocus', 'DisableShowKeyboardOnFocus'], []);

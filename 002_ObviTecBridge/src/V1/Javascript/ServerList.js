@@ -1,0 +1,1 @@
+NativeBridge.module('ServerList', ['ShowServerList'], []);

@@ -1,0 +1,1 @@
+NativeBridge.module('ServerOptions', ['Invalidate'], []);

@@ -1,0 +1,1 @@
+NativeBridge.module('ViewPort', [], ['scroll', 'resize', 'orientation']);
