@@ -18,7 +18,6 @@ using ObviTec.Services;
 using ObviTec.UI.Messages;
 
 using ObviTec.Droid.Core.Messages;
-using ObviTec.Droid.Core.Extensions;
 
 #endregion
 

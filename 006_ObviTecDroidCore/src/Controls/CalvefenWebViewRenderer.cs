@@ -14,6 +14,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Convert = System.Convert;
 
+[assembly: ExportRenderer(typeof(CalvefenWebView), typeof(ObviTec.Droid.Core.Controls.CalvefenWebViewRenderer))]
+
 namespace ObviTec.Droid.Core.Controls
 {
     /// <summary>

@@ -5,6 +5,8 @@ using ObviTec.Services;
 using ObviTec.UI.Views;
 using ObviTec.Droid.Core.Services;
 
+[assembly: ExportRenderer(typeof(CameraView), typeof(ObviTec.Droid.Core.Controls.CameraViewRenderer))]
+
 namespace ObviTec.Droid.Core.Controls
 {
     /// <inheritdoc />

@@ -1,0 +1,24 @@
+// Stand-in for the host: starts the app on the stand-in phone, then reads one action a line from
+// standard input and prints the screen after each.
+using System;
+
+namespace AndroidHost
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			var host = new PhoneHost();
+			host.Start(args.Length > 0 ? args[0] : "phone");
+			Console.Write(host.Screen() + "> ");
+			string line;
+			while (Android.Phone.IsRunning && Android.Phone.Crash == null && (line = Console.ReadLine()) != null)
+			{
+				var answer = host.Do(line);
+				Console.Write((answer == null ? "" : answer + "\n") + host.Screen() + "> ");
+			}
+			Console.WriteLine();
+			return Android.Phone.Crash == null ? 0 : 1;
+		}
+	}
+}
