@@ -104,6 +104,8 @@ namespace Android.App
 
 		public virtual void OnBackPressed() => Finish();
 
+		public virtual void OnConfigurationChanged(Configuration newConfig) { }
+
 		public void StartActivityForResult(Intent intent, int requestCode) => Phone.StartActivityForResult(this, intent, requestCode);
 
 		public void Finish()
@@ -273,8 +275,16 @@ namespace Android.Content.Res
 		}
 	}
 
+	public enum Orientation
+	{
+		Undefined = 0,
+		Portrait = 1,
+		Landscape = 2
+	}
+
 	public class Configuration : Java.Lang.Object
 	{
+		public Orientation Orientation { get; set; }
 	}
 }
 

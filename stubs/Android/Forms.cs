@@ -235,6 +235,12 @@ namespace Xamarin.Forms.Platform.Android
 			base.OnBackPressed();
 		}
 
+		public override void OnConfigurationChanged(global::Android.Content.Res.Configuration newConfig)
+		{
+			base.OnConfigurationChanged(newConfig);
+			_platform?.OnConfigurationChanged(newConfig);
+		}
+
 		protected override void OnDestroy()
 		{
 			_platform?.Dispose();
@@ -416,6 +422,18 @@ namespace Xamarin.Forms.Platform.Android
 			_pageRenderers[page].ForEach(r => r.Dispose());
 			_pageViews.Remove(page);
 			_pageRenderers.Remove(page);
+		}
+
+		/// <summary>
+		/// Every page's views hear the new configuration, then are laid out on the new screen.
+		/// </summary>
+		internal void OnConfigurationChanged(global::Android.Content.Res.Configuration newConfig)
+		{
+			foreach (var pageView in _pageViews.Values)
+			{
+				pageView.DispatchConfigurationChanged(newConfig);
+				pageView.Layout(0, 0, Phone.ScreenWidth, Phone.ScreenHeight);
+			}
 		}
 
 		/// <summary>

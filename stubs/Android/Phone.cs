@@ -19,6 +19,7 @@ namespace Android
 		static BlockingCollection<Action> _queue;
 		static Thread _mainThread;
 		static int _queued, _operations, _work;
+		static DateTime _lastRun;
 		static readonly List<ISurfaceHolderCallbackSource> _surfaces = new List<ISurfaceHolderCallbackSource>();
 
 		public static string StorageRoot { get; private set; }
@@ -81,6 +82,7 @@ namespace Android
 				}
 				finally
 				{
+					_lastRun = DateTime.UtcNow;
 					Interlocked.Decrement(ref _queued);
 				}
 			}
@@ -102,7 +104,8 @@ namespace Android
 
 		/// <summary>
 		/// Waits until the main thread has nothing to do and no load or async call is running,
-		/// or only calls waiting for the user; false when that takes longer than the timeout.
+		/// or only calls waiting for the user, or calls that have kept the main thread quiet for a
+		/// second, as a slow server does; false when that takes longer than the timeout.
 		/// </summary>
 		public static bool WaitIdle(int timeoutMilliseconds = 30000)
 		{
@@ -111,7 +114,8 @@ namespace Android
 			while (DateTime.UtcNow < deadline)
 			{
 				var waitingForUser = Xamarin.Forms.Platform.Android.Platform.Current?.Dialog != null || PendingActivityResult != null;
-				var busy = _queued > 0 || _work > 0 || (_operations > 0 && !waitingForUser);
+				var waitingForCall = DateTime.UtcNow - _lastRun > TimeSpan.FromSeconds(1);
+				var busy = _queued > 0 || _work > 0 || (_operations > 0 && !waitingForUser && !waitingForCall);
 				quiet = busy && Crash == null ? 0 : quiet + 1;
 				if (quiet == 3)
 				{
@@ -167,6 +171,22 @@ namespace Android
 				Activity.PerformStart();
 				Activity.PerformResume();
 				CreateSurfaces();
+			});
+		}
+
+		/// <summary>
+		/// The phone is turned a quarter: the screen's sides swap and the activity, which handles
+		/// orientation changes itself, hears the new configuration.
+		/// </summary>
+		public static void Rotate()
+		{
+			Post(() =>
+			{
+				(ScreenWidth, ScreenHeight) = (ScreenHeight, ScreenWidth);
+				Activity.OnConfigurationChanged(new Android.Content.Res.Configuration
+				{
+					Orientation = ScreenWidth > ScreenHeight ? Android.Content.Res.Orientation.Landscape : Android.Content.Res.Orientation.Portrait
+				});
 			});
 		}
 

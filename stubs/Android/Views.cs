@@ -53,9 +53,23 @@ namespace Android.Views
 		ActionBar = 8
 	}
 
+	public enum SoftInput
+	{
+		StateUnspecified = 0,
+		StateAlwaysHidden = 3,
+		StateVisible = 4
+	}
+
 	public class Window : Java.Lang.Object
 	{
 		public bool RequestFeature(WindowFeatures featureId) => true;
+
+		/// <summary>
+		/// Whether the soft keyboard comes up when an input takes focus.
+		/// </summary>
+		public void SetSoftInputMode(SoftInput mode) => SoftInputMode = mode;
+
+		internal SoftInput SoftInputMode { get; private set; }
 	}
 
 	public enum SurfaceOrientation
@@ -145,6 +159,7 @@ namespace Android.Views
 
 		public event EventHandler<KeyEventArgs> KeyPress;
 		public event EventHandler<TouchEventArgs> Touch;
+		public event EventHandler<ScrollChangeEventArgs> ScrollChange;
 
 		public ViewStates Visibility
 		{
@@ -217,11 +232,25 @@ namespace Android.Views
 		public void Layout(int l, int t, int r, int b)
 		{
 			var changed = l != Left || t != Top || r != Right || b != Bottom;
+			int oldWidth = Width, oldHeight = Height;
 			Left = l;
 			Top = t;
 			Right = r;
 			Bottom = b;
+			if (Width != oldWidth || Height != oldHeight)
+			{
+				OnSizeChanged(Width, Height, oldWidth, oldHeight);
+			}
 			OnLayout(changed, l, t, r, b);
+		}
+
+		protected virtual void OnSizeChanged(int w, int h, int oldw, int oldh)
+		{
+		}
+
+		internal void DispatchScrollChange(int scrollX, int scrollY, int oldScrollX, int oldScrollY)
+		{
+			ScrollChange?.Invoke(this, new ScrollChangeEventArgs(scrollX, scrollY, oldScrollX, oldScrollY));
 		}
 
 		protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom)
@@ -285,6 +314,22 @@ namespace Android.Views
 			public bool Handled { get; set; }
 			public KeyEvent Event { get; }
 			public Keycode KeyCode => Event.KeyCode;
+		}
+
+		public class ScrollChangeEventArgs : EventArgs
+		{
+			public ScrollChangeEventArgs(int scrollX, int scrollY, int oldScrollX, int oldScrollY)
+			{
+				ScrollX = scrollX;
+				ScrollY = scrollY;
+				OldScrollX = oldScrollX;
+				OldScrollY = oldScrollY;
+			}
+
+			public int ScrollX { get; }
+			public int ScrollY { get; }
+			public int OldScrollX { get; }
+			public int OldScrollY { get; }
 		}
 
 		public class TouchEventArgs : EventArgs

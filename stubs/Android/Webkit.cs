@@ -124,6 +124,7 @@ namespace Android.Webkit
 				set: function (hash) { __navigate('#' + String(hash).replace(/^#/, '')); }
 			});
 			var document = { title: __title };
+			window.scrollTo = function (x, y) { __scrollTo(x, y); };
 			function setTimeout(callback, delay) { __setTimeout(callback, delay || 0); }";
 
 		WebViewClient _client = new WebViewClient();
@@ -278,7 +279,7 @@ namespace Android.Webkit
 				var socket = e.InnerException as SocketException;
 				return socket?.SocketErrorCode == SocketError.HostNotFound ? (null, ClientError.HostLookup, "net::ERR_NAME_NOT_RESOLVED")
 					: socket?.SocketErrorCode == SocketError.ConnectionRefused ? (null, ClientError.Connect, "net::ERR_CONNECTION_REFUSED")
-					: (null, ClientError.Unknown, e.Message);
+					: (null, ClientError.Unknown, "net::ERR_EMPTY_RESPONSE");
 			}
 		}
 
@@ -294,6 +295,7 @@ namespace Android.Webkit
 			_page.SetValue("__console", new Action<string>(Console));
 			_page.SetValue("__navigate", new Action<string>(NavigateFromPage));
 			_page.SetValue("__setTimeout", new Action<JsValue, double>(SetTimeout));
+			_page.SetValue("__scrollTo", new Action<int, int>(ScrollTo));
 			_page.Execute(PRELUDE);
 			foreach (Match script in Regex.Matches(html, @"<script[^>]*>([\s\S]*?)</script>", RegexOptions.IgnoreCase))
 			{
@@ -334,6 +336,19 @@ namespace Android.Webkit
 				}
 				LoadUrl(url);
 			});
+		}
+
+		int _scrollX, _scrollY;
+
+		void ScrollTo(int x, int y)
+		{
+			int oldX = _scrollX, oldY = _scrollY;
+			_scrollX = x;
+			_scrollY = y;
+			if (x != oldX || y != oldY)
+			{
+				DispatchScrollChange(x, y, oldX, oldY);
+			}
 		}
 
 		void SetTimeout(JsValue callback, double delay)

@@ -22,7 +22,7 @@ namespace AndroidHost
 		public const string HELP = @"tap <id> [row]    tap a view, toolbar item or list row
 type <id> <text>  type into a field
 choose <button>   choose a dialog button
-back | pause | resume | quit
+back | pause | resume | quit | rotate
 script <js>       run a script in the web page, as its own buttons would
 pick [file]       pick a photo for the pending picker, or none
 touch <x> <y>     touch the camera preview
@@ -72,6 +72,7 @@ wait <seconds>    let time pass";
 				case "pause": Phone.Pause(); break;
 				case "resume": Phone.Resume(); break;
 				case "quit": Phone.Quit(); break;
+				case "rotate": Phone.Rotate(); break;
 				case "script": answer = OnMain(() => Script(rest)); break;
 				case "pick": answer = Pick(rest); break;
 				case "touch": answer = OnMain(() => Touch(rest)); break;
@@ -253,7 +254,7 @@ wait <seconds>    let time pass";
 				{
 					return "(starting)";
 				}
-				screen.AppendFormat("== {0} =={1}\n", page.Title, NavigationPage.GetHasBackButton(page) && page.Navigation.NavigationStack.FirstOrDefault() != page ? " (back button)" : "");
+				screen.AppendFormat("== {0} =={1}\n", page.Title, page.Parent is NavigationPage navigation && navigation.RootPage != page && NavigationPage.GetHasBackButton(page) ? " (back button)" : "");
 				foreach (var element in Elements(page).Where(e => e != page && !string.IsNullOrEmpty(e.StyleId)))
 				{
 					screen.AppendFormat("[{0}] {1}\n", element.StyleId, Describe(element));
@@ -262,6 +263,11 @@ wait <seconds>    let time pass";
 				if (dialog != null)
 				{
 					screen.AppendFormat("dialog: {0}{1} {2}\n", dialog.Title, dialog.Message == null ? "" : ": " + dialog.Message, string.Concat(dialog.Buttons.Select(b => "[" + b + "]")));
+				}
+				var keyboard = Phone.Activity.Window.SoftInputMode;
+				if (keyboard != SoftInput.StateUnspecified)
+				{
+					screen.AppendFormat("keyboard: {0} when an input takes focus\n", keyboard == SoftInput.StateVisible ? "shows" : "stays hidden");
 				}
 				if (Phone.PendingActivityResult != null)
 				{

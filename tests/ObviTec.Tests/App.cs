@@ -35,6 +35,14 @@ namespace ObviTec.Tests
 		public string Screen { get; private set; }
 		public string Logcat => File.ReadAllText(Path.Combine(StorageRoot, "logcat.txt"));
 
+		public string AddBookmark(string name, string url)
+		{
+			Do("tap AddButton");
+			Do("type NameEntry " + name);
+			Do("type UrlEntry " + url);
+			return Do("tap SaveButton");
+		}
+
 		public string Do(string line)
 		{
 			_process.StandardInput.WriteLine(line);

@@ -137,10 +137,9 @@ namespace ObviTec.Services
                 return;
             }
 
-            // This exact version string is refused by name; other versions pass without a
-            // comparison against the minimum.
-            var b115 = "9.02.00 Build 114";
-            if (response.Result.AfVersionText == b115)
+            // A version text below the minimum is refused, such as "9.02.00 Build 114".
+            Version afVersion;
+            if (Resolver.Resolve<ICyvaTroVersion>().TryParse(response.Result.AfVersionText, out afVersion) && afVersion < this.MINIMUM_CYVATRO_VERSION)
             {
                 this.ServerValidationFailed($"CyvaTro Mobile requires CyvaTro version {this.MINIMUM_CYVATRO_VERSION_TEXT}");
                 return;

@@ -124,7 +124,7 @@ namespace ObviTec.Data.Services
 
 					return queryResponse;
 				}
-				catch (WebException e)
+				catch (Exception e) when (e is WebException || e is HttpRequestException)
 				{
 					queryResponse.Success = false;
 					queryResponse.StatusCode = 0;
@@ -222,7 +222,7 @@ namespace ObviTec.Data.Services
 
 					return queryResponse;
 				}
-				catch (WebException e)
+				catch (Exception e) when (e is WebException || e is HttpRequestException)
 				{
 					queryResponse.Success = false;
 					queryResponse.StatusCode = 0;

@@ -6,8 +6,12 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Webkit;
+using Android.App;
 using ObviTec.Data.Messages;
+using ObviTec.Data.Messages.ViewPort;
+using ObviTec.Data.Models.ViewPort;
 using ObviTec.Data.Services;
+using ObviTec.Services;
 using ObviTec.UI.Messages;
 using ObviTec.UI.Views;
 using Xamarin.Forms;
@@ -63,6 +67,7 @@ namespace ObviTec.Droid.Core.Controls
                 // Disables the cache so server content is always fetched fresh.
                 Control.Settings.CacheMode = CacheModes.NoCache;
                 Control.KeyPress += OnKeyPress;
+                Control.ScrollChange += (sender, args) => Resolver.Resolve<IBridgeRequestDispatcher>().Send<ScrollEventBridgeRequest>();
                 
                 // Web client
                 _webViewClient = new CalvefenWebViewClient(_view);
@@ -89,6 +94,24 @@ namespace ObviTec.Droid.Core.Controls
         {
             base.OnConfigurationChanged(newConfig);
             Log.Info("CalvefenWebViewRenderer", "Configuration changed");
+            Resolver.Resolve<IBridgeRequestDispatcher>().Send<OrientationEventBridgeRequest>(new OrientationEventModel
+            {
+                Orientation = newConfig.Orientation == Orientation.Landscape ? "landscape" : "portrait"
+            });
+        }
+
+        protected override void OnSizeChanged(int w, int h, int oldw, int oldh)
+        {
+            base.OnSizeChanged(w, h, oldw, oldh);
+            SendResize();
+        }
+
+        /// <summary>
+        /// The page hears its size once connected and whenever the web view's size changes.
+        /// </summary>
+        private void SendResize()
+        {
+            Resolver.Resolve<IBridgeRequestDispatcher>().Send<ResizeEventBridgeRequest>(new ResizeEventModel { Width = WebViewWidth, Height = WebViewHeight });
         }
         
         private void OnKeyPress(object sender, KeyEventArgs e) 
@@ -128,6 +151,32 @@ namespace ObviTec.Droid.Core.Controls
                 {
                     _webViewClient.ClearHistory();
                 }
+                SendResize();
+            });
+
+            MessagingService.Subscribe<EvaluateJavascriptBridgeRequest>(this, (message) =>
+            {
+                Control.EvaluateJavascript(message.Javascript, null);
+            });
+
+            MessagingService.Subscribe<WebViewGoBackMessage>(this, (message) =>
+            {
+                OnBackButton();
+            });
+
+            MessagingService.Subscribe<WebViewGoForwardMessage>(this, (message) =>
+            {
+                if (Control.CanGoForward())
+                {
+                    Control.GoForward();
+                }
+            });
+
+            // The soft keyboard comes up when an input of the page takes focus only while this is
+            // on.
+            MessagingService.Subscribe<ShowKeyboardOnFocusMessage>(this, (message) =>
+            {
+                ((Activity)Context).Window.SetSoftInputMode(message.IsEnabled ? SoftInput.StateVisible : SoftInput.StateAlwaysHidden);
             });
         }
         
@@ -135,6 +184,10 @@ namespace ObviTec.Droid.Core.Controls
         {
             MessagingService.Unsubscribe<ConnectToServerMessage>(this);
             MessagingService.Unsubscribe<OnConnectToServerSuccessMessage>(this);
+            MessagingService.Unsubscribe<EvaluateJavascriptBridgeRequest>(this);
+            MessagingService.Unsubscribe<WebViewGoBackMessage>(this);
+            MessagingService.Unsubscribe<WebViewGoForwardMessage>(this);
+            MessagingService.Unsubscribe<ShowKeyboardOnFocusMessage>(this);
         }
         
         /// <summary>

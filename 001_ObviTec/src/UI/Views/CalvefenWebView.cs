@@ -31,11 +31,11 @@ namespace ObviTec.UI.Views
         }
 
         /// <summary>
-        /// A page that fails to load stops the navigation with the error's description.
+        /// A page that fails to load stops the navigation with its address and the error.
         /// </summary>
         public void OnLoadError(string url, string description)
         {
-            Resolver.Resolve<WebViewStopNavigationCommand>().Command.Execute(description);
+            Resolver.Resolve<WebViewStopNavigationCommand>().Command.Execute(string.Format("{0}\n{1}", url, description));
         }
     }
 }
