@@ -37,6 +37,7 @@ namespace Android.Hardware
 			{
 				throw new Java.Lang.RuntimeException("Fail to connect to camera service");
 			}
+			Util.Log.Info("CameraService", "Connect");
 			return _open = new Camera();
 		}
 
@@ -77,6 +78,7 @@ namespace Android.Hardware
 		{
 			if (_open == this)
 			{
+				Util.Log.Info("CameraService", "Disconnect");
 				_open = null;
 			}
 			_released = true;

@@ -349,6 +349,8 @@ namespace Xamarin.Forms.Platform.Android
 					hidden.SendDisappearing();
 					_pageViews[hidden].Visibility = global::Android.Views.ViewStates.Gone;
 				}
+				// The page appears, then gets its views, as a fragment does after the push.
+				page.SendAppearing();
 				if (_pageViews.ContainsKey(page))
 				{
 					_pageViews[page].Visibility = global::Android.Views.ViewStates.Visible;
@@ -357,7 +359,6 @@ namespace Xamarin.Forms.Platform.Android
 				{
 					Render(page);
 				}
-				page.SendAppearing();
 			}
 
 			foreach (var removed in _pageViews.Keys.Except(LivePages()).ToList())

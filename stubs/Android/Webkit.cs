@@ -125,6 +125,11 @@ namespace Android.Webkit
 			});
 			var document = { title: __title };
 			window.scrollTo = function (x, y) { __scrollTo(x, y); };
+			function Image() {}
+			Object.defineProperty(Image.prototype, 'src', {
+				get: function () { return this._src; },
+				set: function (url) { this._src = String(url); __loadImage(this, this._src); }
+			});
 			function setTimeout(callback, delay) { __setTimeout(callback, delay || 0); }";
 
 		WebViewClient _client = new WebViewClient();
@@ -296,6 +301,7 @@ namespace Android.Webkit
 			_page.SetValue("__navigate", new Action<string>(NavigateFromPage));
 			_page.SetValue("__setTimeout", new Action<JsValue, double>(SetTimeout));
 			_page.SetValue("__scrollTo", new Action<int, int>(ScrollTo));
+			_page.SetValue("__loadImage", new Action<JsValue, string>(LoadImage));
 			_page.Execute(PRELUDE);
 			foreach (Match script in Regex.Matches(html, @"<script[^>]*>([\s\S]*?)</script>", RegexOptions.IgnoreCase))
 			{
@@ -336,6 +342,52 @@ namespace Android.Webkit
 				}
 				LoadUrl(url);
 			});
+		}
+
+		/// <summary>
+		/// An image of the page loads after the current script, through the client as every
+		/// resource does; its size comes from decoding it.
+		/// </summary>
+		void LoadImage(JsValue image, string src)
+		{
+			var url = new Uri(new Uri(Url), src).AbsoluteUri;
+			var page = _page;
+			Phone.BeginWork();
+			Phone.Post(async () =>
+			{
+				try
+				{
+					var response = _client.ShouldInterceptRequest(this, url);
+					var data = response != null ? ReadAll(response.Data) : await Http.GetByteArrayAsync(url);
+					var bitmap = SkiaSharp.SKBitmap.Decode(data);
+					if (page == _page)
+					{
+						var target = image.AsObject();
+						target.Set("width", bitmap?.Width ?? 0);
+						target.Set("height", bitmap?.Height ?? 0);
+						var handler = target.Get(bitmap == null ? "onerror" : "onload");
+						Run(() => { if (handler.IsObject()) page.Invoke(handler); });
+					}
+				}
+				catch (Exception e)
+				{
+					Console("Failed to load resource: " + url + " " + e.Message);
+				}
+				finally
+				{
+					Phone.EndWork();
+				}
+			});
+		}
+
+		static byte[] ReadAll(Stream stream)
+		{
+			using (var memory = new MemoryStream())
+			using (stream)
+			{
+				stream.CopyTo(memory);
+				return memory.ToArray();
+			}
 		}
 
 		int _scrollX, _scrollY;

@@ -254,7 +254,7 @@ wait <seconds>    let time pass";
 				{
 					return "(starting)";
 				}
-				screen.AppendFormat("== {0} =={1}\n", page.Title, page.Parent is NavigationPage navigation && navigation.RootPage != page && NavigationPage.GetHasBackButton(page) ? " (back button)" : "");
+				screen.AppendFormat("== {0} =={1}\n", page.Title, page.Parent is NavigationPage navigation && navigation.RootPage != page && NavigationPage.GetHasNavigationBar(page) && NavigationPage.GetHasBackButton(page) ? " (back button)" : "");
 				foreach (var element in Elements(page).Where(e => e != page && !string.IsNullOrEmpty(e.StyleId)))
 				{
 					screen.AppendFormat("[{0}] {1}\n", element.StyleId, Describe(element));

@@ -1,6 +1,7 @@
 // Stand-in for the host: starts the app on the stand-in phone, then reads one action a line from
 // standard input and prints the screen after each.
 using System;
+using System.Linq;
 
 namespace AndroidHost
 {
@@ -9,7 +10,10 @@ namespace AndroidHost
 		public static int Main(string[] args)
 		{
 			var host = new PhoneHost();
-			host.Start(args.Length > 0 ? args[0] : "phone");
+			// The phone's hardware: --no-camera, or a camera that fails to open with --camera-fails.
+			Android.Phone.HasCamera = !args.Contains("--no-camera");
+			Android.Phone.CameraFails = args.Contains("--camera-fails");
+			host.Start(args.FirstOrDefault(a => !a.StartsWith("--")) ?? "phone");
 			Console.Write(host.Screen() + "> ");
 			string line;
 			while (Android.Phone.IsRunning && Android.Phone.Crash == null && (line = Console.ReadLine()) != null)

@@ -26,6 +26,15 @@ window.onhashchange = function () {
 	}
 	window.listening = true;
 	console.log('bridge ready');
+	// A picture or photo the app hands over is shown through the app's NativeHttp link.
+	var show = function (url) {
+		var image = new Image();
+		image.onload = function () { console.log('image ' + image.width + 'x' + image.height); };
+		image.onerror = function () { console.log('image failed'); };
+		image.src = 'NativeHttp?assetUrl=' + encodeURIComponent(url);
+	};
+	NativeBridge.Camera.on('takePicture', show);
+	NativeBridge.PhotoLibrary.on('photoSelected', show);
 	[['Camera', 'takePicture'], ['PhotoLibrary', 'photoSelected'], ['RemoteConsoleLogger', 'useRemoteLogger'],
 		['ViewPort', 'scroll'], ['ViewPort', 'resize'], ['ViewPort', 'orientation']].forEach(function (callback) {
 		NativeBridge[callback[0]].on(callback[1], function () {

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -16,10 +17,10 @@ namespace ObviTec.Tests
 	{
 		readonly Process _process;
 
-		public App(string storageRoot)
+		public App(string storageRoot, params string[] phoneOptions)
 		{
 			StorageRoot = storageRoot;
-			var start = new ProcessStartInfo("dotnet", new[] { Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll"), storageRoot })
+			var start = new ProcessStartInfo("dotnet", new[] { Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll"), storageRoot }.Concat(phoneOptions))
 			{
 				RedirectStandardInput = true,
 				RedirectStandardOutput = true,

@@ -17,16 +17,16 @@ namespace ObviTec.Tests
 	{
 		readonly string _storageRoot = Directory.CreateTempSubdirectory("phone").FullName;
 
-		static async Task<Server> StartServer(params string[] settings)
+		internal static async Task<Server> StartServer(params string[] settings)
 		{
 			var server = new Server(settings.Select(s => "--" + s).ToArray());
 			await server.StartAsync();
 			return server;
 		}
 
-		App Connect(Server server)
+		internal static App Connect(Server server, string storageRoot)
 		{
-			var app = new App(_storageRoot);
+			var app = new App(storageRoot);
 			app.AddBookmark("Local", server.Url);
 			app.Do("tap BookmarkList 0");
 			app.Do("choose Connect");
@@ -38,7 +38,7 @@ namespace ObviTec.Tests
 		{
 			await using (var server = await StartServer())
 			{
-				using (var app = Connect(server))
+				using (var app = Connect(server, _storageRoot))
 				{
 					Assert.StartsWith("== CyvaTro Mobile ==\n", app.Screen);
 					Assert.Contains("[WebView] " + server.Url + "#/\n", app.Screen);
@@ -61,7 +61,7 @@ namespace ObviTec.Tests
 		public async Task ConnectErrorsEndOnTheBookmarksPageWithTheirCause(string setting, string cause)
 		{
 			await using (var server = await StartServer(setting))
-			using (var app = Connect(server))
+			using (var app = Connect(server, _storageRoot))
 			{
 				Assert.StartsWith("== Servers ==\n", app.Screen);
 				Assert.Contains("dialog: Connection Error: ", app.Screen);
@@ -89,7 +89,7 @@ namespace ObviTec.Tests
 		public async Task CancelWhileConnectingReturnsToTheBookmarksWithoutAlert()
 		{
 			await using (var server = await StartServer("InfoDelaySeconds=3"))
-			using (var app = Connect(server))
+			using (var app = Connect(server, _storageRoot))
 			{
 				Assert.StartsWith("== Connecting ==\n", app.Screen);
 				app.Do("tap CancelButton");
@@ -103,7 +103,7 @@ namespace ObviTec.Tests
 		public async Task APageThatNeverAsksForTheBridgeTimesOutAfter90Seconds()
 		{
 			await using (var server = await StartServer("PageAsksInjection=false"))
-			using (var app = Connect(server))
+			using (var app = Connect(server, _storageRoot))
 			{
 				Assert.StartsWith("== Connecting ==\n", app.Do("wait 85"));
 				Assert.Contains("dialog: Connection Error: Unknown error connecting to server. [Ok]", app.Do("wait 6"));
@@ -115,7 +115,7 @@ namespace ObviTec.Tests
 		public async Task PageRequestsReachTheApp()
 		{
 			await using (var server = await StartServer())
-			using (var app = Connect(server))
+			using (var app = Connect(server, _storageRoot))
 			{
 				app.Do("script NativeBridge.RemoteConsoleLogger.log('hi')");
 				Assert.Contains("I/RemoteLogger: Browser console: hi", app.Logcat);
@@ -141,7 +141,7 @@ namespace ObviTec.Tests
 		public async Task TheAppReachesThePage()
 		{
 			await using (var server = await StartServer())
-			using (var app = Connect(server))
+			using (var app = Connect(server, _storageRoot))
 			{
 				Assert.Contains("console: ViewPort.resize(1080, 1920)", app.Screen);
 				var rotated = app.Do("rotate");
@@ -159,7 +159,7 @@ namespace ObviTec.Tests
 		public async Task ApiRequestsCarryTheWebViewsCookies()
 		{
 			await using (var server = await StartServer())
-			using (var app = Connect(server))
+			using (var app = Connect(server, _storageRoot))
 			{
 				app.Do("tap ServersButton");
 				app.Do("tap BookmarkList 0");

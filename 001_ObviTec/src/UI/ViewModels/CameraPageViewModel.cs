@@ -296,8 +296,9 @@ namespace ObviTec.UI.ViewModels
 
             this._messagingService.Subscribe<OnCameraErrorMessage>(this, message =>
                 {
-                    // Only stored here; it is reported on the next OnAppearing.
+                    // Reported at once, and again on the next OnAppearing.
                     this._cameraError = message.ErrorDescription;
+                    HandleCameraError.Execute(this._cameraError);
                 });
 
             this._messagingService.Subscribe<OnCameraTakePictureBeginMessage>(this, message =>

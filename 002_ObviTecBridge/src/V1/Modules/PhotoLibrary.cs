@@ -23,6 +23,11 @@ namespace ObviTec.Bridge.V1.Modules
 			});
 		}
 
+		protected override void UnsubscribeFromMessages()
+		{
+			_messagingService.Unsubscribe<PhotoSelectedBridgeRequest>(this);
+		}
+
 		[ExportJavascript]
 		private void Show()
 		{
