@@ -144,9 +144,7 @@ namespace Android
 			{
 				Activity = (Activity)System.Activator.CreateInstance(activityType);
 				Activity.PerformCreate();
-				Activity.PerformStart();
-				Activity.PerformResume();
-				CreateSurfaces();
+				ToForeground(Activity);
 			});
 		}
 
@@ -155,12 +153,7 @@ namespace Android
 		/// </summary>
 		public static void Pause()
 		{
-			Post(() =>
-			{
-				Activity.PerformPause();
-				DestroySurfaces();
-				Activity.PerformStop();
-			});
+			Post(() => ToBackground(Activity));
 		}
 
 		public static void Resume()
@@ -168,10 +161,26 @@ namespace Android
 			Post(() =>
 			{
 				Activity.PerformRestart();
-				Activity.PerformStart();
-				Activity.PerformResume();
-				CreateSurfaces();
+				ToForeground(Activity);
 			});
+		}
+
+		/// <summary>
+		/// Started, then resumed; a result for the activity arrives in between, as on Android.
+		/// </summary>
+		static void ToForeground(Activity activity, Action afterStart = null)
+		{
+			activity.PerformStart();
+			afterStart?.Invoke();
+			activity.PerformResume();
+			CreateSurfaces();
+		}
+
+		static void ToBackground(Activity activity)
+		{
+			activity.PerformPause();
+			DestroySurfaces();
+			activity.PerformStop();
 		}
 
 		/// <summary>
@@ -205,21 +214,14 @@ namespace Android
 
 		internal static void Finished(Activity activity)
 		{
-			activity.PerformPause();
-			DestroySurfaces();
-			activity.PerformStop();
+			ToBackground(activity);
 			activity.PerformDestroy();
 		}
 
 		internal static void StartActivityForResult(Activity activity, Intent intent, int requestCode)
 		{
 			PendingActivityResult = (intent, requestCode);
-			Post(() =>
-			{
-				activity.PerformPause();
-				DestroySurfaces();
-				activity.PerformStop();
-			});
+			Post(() => ToBackground(activity));
 		}
 
 		/// <summary>
@@ -238,10 +240,7 @@ namespace Android
 			Post(() =>
 			{
 				Activity.PerformRestart();
-				Activity.PerformStart();
-				Activity.PerformActivityResult(pending.RequestCode, path == null ? Result.Canceled : Result.Ok, data);
-				Activity.PerformResume();
-				CreateSurfaces();
+				ToForeground(Activity, () => Activity.PerformActivityResult(pending.RequestCode, path == null ? Result.Canceled : Result.Ok, data));
 			});
 		}
 

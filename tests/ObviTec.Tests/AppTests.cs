@@ -57,10 +57,7 @@ namespace ObviTec.Tests
 			{
 				using (var app = new App(_storageRoot))
 				{
-					app.Do("tap AddButton");
-					app.Do("type NameEntry Local");
-					app.Do("type UrlEntry " + server.Url);
-					app.Do("tap SaveButton");
+					app.AddBookmark("Local", server.Url);
 					Assert.Equal("The app is closed.", app.Do("quit"));
 				}
 				using (var app = new App(_storageRoot))
