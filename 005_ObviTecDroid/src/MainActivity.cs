@@ -56,10 +56,13 @@ namespace ObviTec.Droid
 					new AndroidAutofacResolver(ApplicationContext));
 			}
 
+#if DEBUG
+			// Web content can be inspected in debug builds only.
 			if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
 			{
 				Android.Webkit.WebView.SetWebContentsDebuggingEnabled(true);
 			}
+#endif
 
 			// Subscribed before Forms.Init so views created while the first page loads also get
 			// their StyleId copied.
@@ -133,6 +136,9 @@ namespace ObviTec.Droid
 			Log.Info("MainActivity.Lifecycle", "OnDestroy");
 
 			base.OnDestroy();
+
+			// Forms.ViewInitialized is static: a recreated activity subscribes again.
+			Forms.ViewInitialized -= Forms_ViewInitialized;
 
 			var messagingService	= Resolver.Resolve<IMessagingService>();
 			// Sent after the base teardown so listeners can release app-wide state.
