@@ -438,15 +438,10 @@ namespace Xamarin.Forms.Platform.Android
 		}
 
 		/// <summary>
-		/// Back closes a dialog, then a modal page, then goes back in the main page.
+		/// Back closes a modal page, else goes back in the main page.
 		/// </summary>
 		internal bool SendBackButtonPressed()
 		{
-			if (Dialog != null)
-			{
-				Dialog.Choose(null);
-				return true;
-			}
 			var modal = _root.Navigation.ModalStack.LastOrDefault();
 			if (modal != null)
 			{

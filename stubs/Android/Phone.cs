@@ -199,9 +199,22 @@ namespace Android
 			});
 		}
 
+		/// <summary>
+		/// An open dialog is a window of its own: the back key closes it and never reaches the
+		/// activity.
+		/// </summary>
 		public static void KeyDown(Keycode keyCode)
 		{
-			Post(() => Activity.DispatchKeyEvent(new KeyEvent(KeyEventActions.Down, keyCode)));
+			Post(() =>
+			{
+				var dialog = Xamarin.Forms.Platform.Android.Platform.Current?.Dialog;
+				if (dialog != null && keyCode == Keycode.Back)
+				{
+					dialog.Choose(null);
+					return;
+				}
+				Activity.DispatchKeyEvent(new KeyEvent(KeyEventActions.Down, keyCode));
+			});
 		}
 
 		/// <summary>

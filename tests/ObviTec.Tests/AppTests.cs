@@ -37,6 +37,9 @@ namespace ObviTec.Tests
 				Assert.Contains("dialog: Local [Connect][Edit][Delete][Cancel]", app.Do("tap BookmarkList 0"));
 				Assert.DoesNotContain("dialog", app.Do("choose Cancel"));
 				app.Do("tap BookmarkList 0");
+				Assert.Contains("0: Local", app.Do("back"));
+				Assert.DoesNotContain("dialog", app.Screen);
+				app.Do("tap BookmarkList 0");
 				Assert.Contains("[NameEntry] \"Local\"", app.Do("choose Edit"));
 				app.Do("type NameEntry Renamed");
 				Assert.Contains("0: Renamed | http://127.0.0.1:5999/\n", app.Do("tap SaveButton"));

@@ -45,7 +45,8 @@ namespace ObviTec.Tests
 					Assert.Contains("console: bridge ready", app.Screen);
 					app.Do("quit");
 				}
-				using (var app = new App(_storageRoot))
+				// On a phone whose numbers take a decimal comma, the bridge version still has a point.
+				using (var app = new App(_storageRoot, "--locale=de-DE"))
 				{
 					Assert.Contains("console: bridge ready", app.Screen);
 					Assert.Equal(2, server.Requests.Count(r => r.StartsWith("GET /api/info")));
@@ -56,7 +57,7 @@ namespace ObviTec.Tests
 		[Theory]
 		[InlineData("IsCalvefenServer=false", "Server is not an CyvaTro Mobile server.")]
 		[InlineData("BridgeVersion=2.0", "Bidmark App is out of date. Please update to the latest version.")]
-		[InlineData("VersionText=9.02.00 Build 114", "CyvaTro Mobile requires CyvaTro version 9.02.01")]
+		[InlineData("VersionText=8.10.03 Build 50", "CyvaTro Mobile requires CyvaTro version 9.02.01")]
 		[InlineData("PageFails=true", "net::")]
 		public async Task ConnectErrorsEndOnTheBookmarksPageWithTheirCause(string setting, string cause)
 		{

@@ -2,6 +2,7 @@ namespace ObviTec.Services
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Linq;
 
     using ObviTec.BridgeLoader;
@@ -145,8 +146,9 @@ namespace ObviTec.Services
                 return;
             }
 
-            // The bridge version is formatted with two decimals, for example 1.5 becomes "1.50".
-            var calvefenBridgeLoadResult = this._bridgeFactory.Create(this.Current.Url, response.Result.CalvefenBridgeVersion.ToString("0.00"));
+            // The bridge version is formatted with two decimals and a point whatever the phone's
+            // language, for example 1.5 becomes "1.50".
+            var calvefenBridgeLoadResult = this._bridgeFactory.Create(this.Current.Url, response.Result.CalvefenBridgeVersion.ToString("0.00", CultureInfo.InvariantCulture));
             if (!calvefenBridgeLoadResult.Success)
             {
                 this.ServerValidationFailed(calvefenBridgeLoadResult.ErrorText);

@@ -337,8 +337,13 @@ namespace ObviTec.Services
             // Only the buttons array is passed as options; cancel and destruction keys appear as
             // the sheet's own buttons.
             var result = await this.MainPage.DisplayActionSheet(title, cancelKey, destructionKey, buttons.Select(kvp => kvp.Key).ToArray());
-            // Throws KeyNotFoundException if the returned label is null or not a key, for example
-            // a sheet dismissed without a cancel entry.
+            // A sheet dismissed with the back key or a tap outside answers null; that, or a label
+            // that is not a key, is taken as the cancel entry, or as default(T) without one.
+            if (result == null || !buttonDictionary.ContainsKey(result))
+            {
+                return cancel != null ? cancel.Value.Value : default(T);
+            }
+
             return buttonDictionary[result];
         }
     }

@@ -6,8 +6,8 @@ using System.Threading.Tasks;
 namespace ObviTec.Services
 {
     /// <summary>
-    /// Both dictionaries are keyed by handle reference and are not synchronized, so calls should
-    /// come from one thread.
+    /// Both dictionaries are keyed by handle reference and are changed under a lock, since a
+    /// timeout fires on a pool thread while Start or Cancel may run on another.
     /// </summary>
     public class TimeoutService : ITimeoutService
     {
@@ -25,12 +25,18 @@ namespace ObviTec.Services
             var handle = new TimeoutHandle();
 
             var cancellationSource = new CancellationTokenSource();
-            _cancellationSources[handle] = cancellationSource;
-
             var task = Task.Delay(millisecondsDelay, cancellationSource.Token);
 
-            // The continuation is given the same token, so cancelling before the delay ends
-            // prevents the callback from running.
+            // Both are stored before the continuation is attached, so even a zero delay removes
+            // the handle only after this.
+            lock (_cancellationSources)
+            {
+                _cancellationSources[handle] = cancellationSource;
+                _timeoutTasks[handle] = task;
+            }
+
+            // The continuation is given the same token, so cancelling before it starts prevents
+            // the callback from running.
             task.ContinueWith(t =>
             {
                 // The handle is removed before the callback runs, so a Cancel made from inside the
@@ -39,33 +45,32 @@ namespace ObviTec.Services
                 callback();
             }, cancellationSource.Token);
 
-            // This is stored after the continuation is attached, so a zero delay may fire and
-            // remove the handle before this line re-adds the task.
-            _timeoutTasks[handle] = task;
-
             return handle;
         }
 
         public void Cancel(TimeoutHandle handle)
         {
-            // An unknown or already fired handle is still removed from both maps, which keeps them
-            // consistent.
-            if (!_cancellationSources.ContainsKey(handle) || !_timeoutTasks.ContainsKey(handle))
+            lock (_cancellationSources)
             {
+                // An unknown or already fired handle is still removed from both maps, which keeps
+                // them consistent.
+                if (!_cancellationSources.ContainsKey(handle) || !_timeoutTasks.ContainsKey(handle))
+                {
+                    RemoveTimeout(handle);
+                    return;
+                }
+
+                var source = _cancellationSources[handle];
+
+                // Cancelled even once the delay has completed, so a continuation that has not
+                // started yet does not run.
+                if (source.Token.CanBeCanceled)
+                {
+                    source.Cancel();
+                }
+
                 RemoveTimeout(handle);
-                return;
             }
-
-            var task = _timeoutTasks[handle];
-            var source = _cancellationSources[handle];
-
-            // Cancellation is skipped once the delay has completed.
-            if (source.Token.CanBeCanceled && !task.IsCompleted)
-            {
-                source.Cancel();
-            }
-
-            RemoveTimeout(handle);
         }
 
         void RemoveTimeout(TimeoutHandle handle)
@@ -75,14 +80,17 @@ namespace ObviTec.Services
                 return;
             }
 
-            if (_cancellationSources.ContainsKey(handle))
+            lock (_cancellationSources)
             {
-                _cancellationSources.Remove(handle);
-            }
+                if (_cancellationSources.ContainsKey(handle))
+                {
+                    _cancellationSources.Remove(handle);
+                }
 
-            if (_timeoutTasks.ContainsKey(handle))
-            {
-                _timeoutTasks.Remove(handle);
+                if (_timeoutTasks.ContainsKey(handle))
+                {
+                    _timeoutTasks.Remove(handle);
+                }
             }
         }
     }

@@ -193,7 +193,7 @@ namespace ObviTec.UI.ViewModels
 
         public void OnZoomMinTapped()
         {
-            if (!this._cameraService.SupportsZoom)
+            if (!SupportsZoom)
             {
                 return;
             }
@@ -203,7 +203,7 @@ namespace ObviTec.UI.ViewModels
 
         public void OnZoomMaxTapped()
         {
-            if (!this._cameraService.SupportsZoom)
+            if (!SupportsZoom)
             {
                 return;
             }
@@ -219,7 +219,7 @@ namespace ObviTec.UI.ViewModels
         {
             var centre = (MaxZoom - MinZoom) / 2d;
 
-            if (!this._cameraService.SupportsZoom)
+            if (!SupportsZoom)
             {
                 return;
             }
