@@ -112,10 +112,8 @@ namespace ObviTec.Bridge.V1.Modules
 			Type parameterType = null;
 			if (method.GetParameters().Count() != 0)
 			{
-				// Type.GetType with a full name without its assembly finds only types from this
-				// assembly or mscorlib; otherwise the parameter is treated as absent and the
-				// method is invoked with no arguments.
-				parameterType = Type.GetType(method.GetParameters().First().ParameterType.FullName);
+				// The parameter's own type, from whichever assembly defines it.
+				parameterType = method.GetParameters().First().ParameterType;
 			}
 
 			object parameterObject = null;
