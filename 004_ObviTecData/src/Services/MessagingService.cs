@@ -36,24 +36,32 @@ namespace ObviTec.Data.Services
 
 		public void Subscribe<TMessage>(object subscriber, Action<TMessage> callback) where TMessage : class
 		{
-			var current = GetSubscribers(typeof(TMessage)).ToList();
+			// Read, copy and write back under one lock, so a subscriber added at the same time on
+			// another thread is not overwritten.
+			lock (_messageSubscribers)
+			{
+				var current = GetSubscribers(typeof(TMessage)).ToList();
 
-			// One entry per subscriber object and message type; a second subscribe keeps the first
-			// callback and ignores the new one.
-			if (current.Where(s => s.Subscriber == subscriber).Count() > 0)
-				return;
+				// One entry per subscriber object and message type; a second subscribe keeps the
+				// first callback and ignores the new one.
+				if (current.Where(s => s.Subscriber == subscriber).Count() > 0)
+					return;
 
-			current.Add(new MessageSubscriber { Subscriber = subscriber, Callback = (msg) => { callback((TMessage)msg); } });
-			// Replaces the whole list rather than mutating it, so a Send already iterating an
-			// older list is unaffected.
-			_messageSubscribers[typeof(TMessage)] = current;
+				current.Add(new MessageSubscriber { Subscriber = subscriber, Callback = (msg) => { callback((TMessage)msg); } });
+				// Replaces the whole list rather than mutating it, so a Send already iterating an
+				// older list is unaffected.
+				_messageSubscribers[typeof(TMessage)] = current;
+			}
 		}
 
 		public void Unsubscribe<TMessage>(object subscriber) where TMessage : class
 		{
-			var current = GetSubscribers(typeof(TMessage)).ToList();
-			current.RemoveAll(s => s.Subscriber == subscriber);
-			_messageSubscribers[typeof(TMessage)] = current;
+			lock (_messageSubscribers)
+			{
+				var current = GetSubscribers(typeof(TMessage)).ToList();
+				current.RemoveAll(s => s.Subscriber == subscriber);
+				_messageSubscribers[typeof(TMessage)] = current;
+			}
 		}
 
 		private IEnumerable<MessageSubscriber> GetSubscribers(Type messageType)

@@ -52,9 +52,12 @@ namespace ObviTec.Data.Services
 			// A user cancel cancels every request now in flight on this client, not just the
 			// latest one.
 			messagingService.Subscribe<UserCanceledActionMessage>(this, (message) => {
-				// Copied first because requests finishing on other threads remove their sources
-				// from the list.
-				foreach (var cancellationToken in _cancellationTokens.ToList()) {
+				// Copied first, under the lock, because requests finishing on other threads remove
+				// their sources from the list.
+				List<CancellationTokenSource> cancellationTokens;
+				lock (_cancellationTokens)
+					cancellationTokens = _cancellationTokens.ToList();
+				foreach (var cancellationToken in cancellationTokens) {
 					if (cancellationToken.Token.CanBeCanceled) {
 						cancellationToken.Cancel();
 					}
@@ -66,9 +69,6 @@ namespace ObviTec.Data.Services
 		{
 			HttpQueryResponse<TResult> queryResponse = new HttpQueryResponse<TResult>();
 			var cts = new CancellationTokenSource();
-			// Registered before the URL check, so a malformed BaseAddress returns early and leaves
-			// this source in the list.
-			_cancellationTokens.Add(cts);
 
 			// Check base address sanity manually so we avoid crashes that HttpClient
 			// may present us with
@@ -107,6 +107,10 @@ namespace ObviTec.Data.Services
 
 				HttpResponseMessage responseMessage;
 
+				// Registered just before the request, so the finally below always removes it.
+				lock (_cancellationTokens)
+					_cancellationTokens.Add(cts);
+
 				try
 				{
 					responseMessage = await client.GetAsync(query.Query, cts.Token);
@@ -136,7 +140,8 @@ namespace ObviTec.Data.Services
                 {
 					// Runs on every path, so a cancel after this point cannot reach a finished
 					// request.
-					_cancellationTokens.Remove(cts);
+					lock (_cancellationTokens)
+						_cancellationTokens.Remove(cts);
                 }
 
 				// Non-success codes keep their real status; only transport failures report 0.
@@ -166,12 +171,11 @@ namespace ObviTec.Data.Services
 		{
 			HttpQueryResponse<TResult> queryResponse = new HttpQueryResponse<TResult>();
 			var cts = new CancellationTokenSource();
-			_cancellationTokens.Add(cts);
 
 			// We only accept Http.Method Post and Put
 			Uri uriAddress = null;
 
-			// Thrown before the cancellation source is removed, so the source stays registered.
+			// Thrown before the cancellation source is registered.
 			if (query.Method != HttpMethod.Post && query.Method != HttpMethod.Put)
 				throw new Exception("Invalid Http Method");
 
@@ -202,14 +206,16 @@ namespace ObviTec.Data.Services
 				string json = _jsonService.SerializeObject(query.Model);
 				var jsonContent = new StringContent(json, Encoding.UTF8, "application/json");
 
+				lock (_cancellationTokens)
+					_cancellationTokens.Add(cts);
+
 				try
 				{
-					// The token is not passed here, so a user cancel does not stop a running Post
-					// or Put; only the timeout ends it.
+					// A user cancel stops a running Post or Put through the token, as it does a Get.
 					if (query.Method == HttpMethod.Post)
-						responseMessage = await client.PostAsync(query.Query, jsonContent);
+						responseMessage = await client.PostAsync(query.Query, jsonContent, cts.Token);
 					else if (query.Method == HttpMethod.Put)
-						responseMessage = await client.PutAsync(query.Query, jsonContent);
+						responseMessage = await client.PutAsync(query.Query, jsonContent, cts.Token);
 				}
 				catch (TaskCanceledException e)
 				{
@@ -231,7 +237,8 @@ namespace ObviTec.Data.Services
 					return queryResponse;
 				} finally
                 {
-					_cancellationTokens.Remove(cts);
+					lock (_cancellationTokens)
+						_cancellationTokens.Remove(cts);
                 }
 
 				queryResponse.StatusCode = (int)responseMessage.StatusCode;
