@@ -209,7 +209,7 @@ namespace Android.Content
 			var path = FilePath(uri);
 			if (uri.Scheme != "content" || !File.Exists(path))
 			{
-				throw new Java.IO.IOException("No content provider: " + uri);
+				throw new Java.IO.FileNotFoundException("No content provider: " + uri);
 			}
 			return File.OpenRead(path);
 		}
@@ -392,6 +392,7 @@ namespace Android.Database
 		bool MoveToNext();
 		int GetColumnIndex(string columnName);
 		string GetString(int columnIndex);
+		void Close();
 	}
 
 	/// <summary>
@@ -410,6 +411,7 @@ namespace Android.Database
 		public bool MoveToNext() => ++_row < _paths.Length;
 		public int GetColumnIndex(string columnName) => columnName == "_data" ? 0 : -1;
 		public string GetString(int columnIndex) => columnIndex == 0 ? _paths[_row] : null;
+		public void Close() { }
 	}
 }
 

@@ -45,6 +45,13 @@ namespace Java.IO
 		}
 	}
 
+	public class FileNotFoundException : IOException
+	{
+		public FileNotFoundException(string message) : base(message)
+		{
+		}
+	}
+
 	public class File : Java.Lang.Object
 	{
 		public File(string path)

@@ -140,6 +140,15 @@ namespace Android.Views
 
 		public Context Context { get; }
 		public View Parent { get; internal set; }
+
+		/// <summary>
+		/// Runs the action on the main thread, after what it is doing now.
+		/// </summary>
+		public bool Post(Action action)
+		{
+			Phone.Post(action);
+			return true;
+		}
 		public string ContentDescription { get; set; }
 		public int Left { get; private set; }
 		public int Top { get; private set; }

@@ -346,7 +346,8 @@ namespace Android.Webkit
 
 		/// <summary>
 		/// An image of the page loads after the current script, through the client as every
-		/// resource does; its size comes from decoding it.
+		/// resource does (what the client throws stops the app, as on a phone); its size comes
+		/// from decoding it.
 		/// </summary>
 		void LoadImage(JsValue image, string src)
 		{
@@ -355,9 +356,9 @@ namespace Android.Webkit
 			Phone.BeginWork();
 			Phone.Post(async () =>
 			{
+				var response = _client.ShouldInterceptRequest(this, url);
 				try
 				{
-					var response = _client.ShouldInterceptRequest(this, url);
 					var data = response != null ? ReadAll(response.Data) : await Http.GetByteArrayAsync(url);
 					var bitmap = SkiaSharp.SKBitmap.Decode(data);
 					if (page == _page)

@@ -107,6 +107,9 @@ namespace ObviTec.Tests
 				Assert.Contains("picker: choose a photo", app.Do("script NativeBridge.PhotoLibrary.show()"));
 				var screen = app.Do("pick " + photo);
 				Assert.Contains("console: PhotoLibrary.photoSelected(content://media/external/images/media/1)\nconsole: image 1x1\n", screen);
+				// A photo since deleted from the gallery no longer loads, and the app goes on.
+				File.Delete(Path.Combine(_storageRoot, "content", "media", "external", "images", "media", "1"));
+				Assert.Contains("console: Failed to load resource", app.Do("script NativeBridge.PhotoLibrary.photoSelected('content://media/external/images/media/1')"));
 
 				app.Do("tap ServersButton");
 				app.Do("tap BookmarkList 0");

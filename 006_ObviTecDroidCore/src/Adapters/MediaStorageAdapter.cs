@@ -63,11 +63,18 @@ namespace ObviTec.Droid.Core.Adapters
             var url = MediaStore.Images.Media.InsertImage(context, mediaFile.ToString(), name, description);
             var c = context.Query(Uri.Parse(url), null, null, null, null);
 
-            c.MoveToNext();
+            try
+            {
+                c.MoveToNext();
 
-            // Returns the filesystem path of the gallery copy, read from the "_data" column, not
-            // the source file path.
-            return c.GetString(c.GetColumnIndex("_data"));
+                // Returns the filesystem path of the gallery copy, read from the "_data" column,
+                // not the source file path.
+                return c.GetString(c.GetColumnIndex("_data"));
+            }
+            finally
+            {
+                c.Close();
+            }
         }
 
         public void SetExifOrientation(string fileUrl, string orientation)

@@ -67,8 +67,9 @@ namespace ObviTec.Droid.Core.Controls
             // Offline handling
             if (_view.ShouldHandleRequest(url))
             {
-                // Stops the load so nothing is fetched while the view handles the request itself.
-                view.StopLoading();
+                // Stops the load so nothing is fetched while the view handles the request itself;
+                // on the UI thread, since WebView methods may not be called from this one.
+                view.Post(() => view.StopLoading());
                 return null;
             }
 

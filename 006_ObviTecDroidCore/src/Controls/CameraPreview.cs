@@ -221,9 +221,22 @@ namespace ObviTec.Droid.Core.Controls
             var width = right - left;
             var height = bottom - top;
 
-            // Center the child SurfaceView within the parent.
+            // Nothing to lay out in an empty view.
+            if (width == 0 || height == 0)
+            {
+                return;
+            }
+
+            // Center the child SurfaceView within the parent, at the chosen preview size's aspect
+            // ratio. The camera's sizes are landscape; shown upright, the preview is portrait in
+            // a portrait view.
             int previewWidth = width;
             int previewHeight = height;
+            if (!_previewSize.IsEmpty)
+            {
+                previewWidth = height > width ? _previewSize.Height : _previewSize.Width;
+                previewHeight = height > width ? _previewSize.Width : _previewSize.Height;
+            }
 
             int newWidth;
             if (width * previewHeight > height * previewWidth) // Need to scale width
@@ -254,6 +267,8 @@ namespace ObviTec.Droid.Core.Controls
                 _cameraService.SetPreviewDisplay(holder);
             } catch (IOException ex) {
                 Log.Error("CameraPreview", "IOException caused by setPreviewDisplay()", ex);
+                // A preview with no display stays blank, so the camera page reports the error.
+                Resolver.Resolve<IMessagingService>().Send(new OnCameraErrorMessage { ErrorDescription = ex.Message });
             }
         }
 

@@ -26,11 +26,10 @@ namespace ObviTec.Droid.Core.Controls
             if ((Control == null) && (e.NewElement != null))
             {
                 _cameraService = Resolver.Resolve<ICameraService>();
-                _cameraService.StartSession();
+                _cameraService?.StartSession();
 
-                // _cameraService is dereferenced before the null check in the message, so a failed
-                // resolve fails at StartSession.
-                if (!_cameraService.IsInitialized)
+                // A failed resolve is reported as a missing camera service.
+                if (_cameraService == null || !_cameraService.IsInitialized)
                 {
                     e.NewElement.OnCameraError(_cameraService != null ? _cameraService.ErrorMessage : "Failed to locate camera service.");
                     // A preview with a null service still lays out, but no camera operations run.

@@ -77,12 +77,20 @@ namespace ObviTec.Droid.Core.Services
         }
 
         /// <summary>
-        /// OpenInputStream throws when the provider can't supply the URI.
+        /// Null when the provider can't supply the URI, such as for a deleted item, as for a
+        /// missing file.
         /// </summary>
         private Stream GetStreamFromContentUri(Uri uri)
         {
             var applicationService = Resolver.Resolve<IApplicationService>();
-            return applicationService.ApplicationContext.ContentResolver.OpenInputStream(uri);
+            try
+            {
+                return applicationService.ApplicationContext.ContentResolver.OpenInputStream(uri);
+            }
+            catch (Java.IO.FileNotFoundException)
+            {
+                return null;
+            }
         }
     }
 }
