@@ -77,8 +77,8 @@ namespace ObviTec.Droid.Core.Services
         }
 
         /// <summary>
-        /// Null when the provider can't supply the URI, such as for a deleted item, as for a
-        /// missing file.
+        /// Null when the provider can't open the URI, such as for a deleted item, as
+        /// GetStreamFromPath answers for a missing file.
         /// </summary>
         private Stream GetStreamFromContentUri(Uri uri)
         {
