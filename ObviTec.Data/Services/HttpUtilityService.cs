@@ -65,10 +65,8 @@ namespace ObviTec.Data.Services
 
 			// The '?' is already stripped, so the second strip in UrlQueryToDictionary does
 			// nothing.
-			var dictionry = UrlQueryToDictionary(queryString);
-            string json = _jsonService.SerializeObject(dictionry);
-
-			return json;
+			var dictionary = UrlQueryToDictionary(queryString);
+			return _jsonService.SerializeObject(dictionary);
         }
 
 		private bool IsQueryStringValid(string queryString)

@@ -274,11 +274,10 @@ namespace ObviTec.Data.Services
 			queryResponse.UserCanceled = false;
 			queryResponse.ErrorText = e.Message;
 
-			var eReporter = e;
 			var extraData = new Dictionary<string, string>();
 			extraData.Add("baseAddress", query.BaseAddress);
 			extraData.Add("query", query.Query);
-			Insights.Report(eReporter, extraData, Insights.Severity.Warning);
+			Insights.Report(e, extraData, Insights.Severity.Warning);
 		}
     }
 }
