@@ -25,14 +25,14 @@ namespace ObviTec.Bridge.V1
 		//---- Public Methods  -----
 		public override bool ShouldHandleRequest(string url)
 		{
-			var Protocol = BridgeResolver.Resolve<INativeWebBridge>().Protocol;
+			var protocol = BridgeResolver.Resolve<INativeWebBridge>().Protocol;
 
 			// Throws UriFormatException on a relative or malformed url rather than returning
 			// false.
 			var uri = new Uri(url);
 			// Scheme comparison is case-sensitive; Uri lowercases the scheme, so this matches only
-			// while Protocol is lowercase.
-			if (uri.Scheme == Protocol)
+			// while protocol is lowercase.
+			if (uri.Scheme == protocol)
 			{
 				return true;
 			}

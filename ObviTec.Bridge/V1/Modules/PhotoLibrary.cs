@@ -31,8 +31,7 @@ namespace ObviTec.Bridge.V1.Modules
 		[ExportJavascript]
 		private void Show()
 		{
-			var request = new ShowPhotoLibraryBridgeRequest();
-			_messagingService.Send(request);
+			_messagingService.Send(new ShowPhotoLibraryBridgeRequest());
 		}
 
 		[ExportCallback]
