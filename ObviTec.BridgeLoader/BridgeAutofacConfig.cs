@@ -34,7 +34,7 @@ namespace ObviTec.BridgeLoader
             builder.Register(c => new ObviTec.Bridge.V1.BridgeLoader(new BridgeInterfaceAutofacResolverFactory(), c.Resolve<IMessagingService>())).SingleInstance();
         }
 
-        private static void RegisterBridgeLoaders(Autofac.IComponentContext c, IBridgeFactory bridgeFactory)
+        private static void RegisterBridgeLoaders(IComponentContext c, IBridgeFactory bridgeFactory)
         {
             // Registration order is search order: the factory picks the first loader that supports
             // the requested version.

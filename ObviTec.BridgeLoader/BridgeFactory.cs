@@ -41,22 +41,20 @@ namespace ObviTec.BridgeLoader
             // lands here as invalid.
             if (!Version.TryParse(version, out interfaceVersion))
             {
-                var errorText = string.Format("Invalid bridge version: {0}", version);
                 return new CreateBridgeResult()
                 {
                     Success = false,
-                    ErrorText = errorText
+                    ErrorText = string.Format("Invalid bridge version: {0}", version)
                 };
             }
             // Overwritten on every call, so a failed lookup also drops any loader chosen before.
             CurrentBridgeLoader = GetCompatibleBridgeLoader(interfaceVersion);
             if (CurrentBridgeLoader == null)
             {
-                var errorText = "Bidmark App is out of date. Please update to the latest version.";
                 return new CreateBridgeResult()
                 {
                     Success = false,
-                    ErrorText = errorText
+                    ErrorText = "Bidmark App is out of date. Please update to the latest version."
                 };
             }
             CurrentBridgeLoader.Load(url);
