@@ -1,7 +1,8 @@
 namespace ObviTec.UI.Messages
 {
     /// <summary>
-    /// Carries a camera error text; shown when the camera page next appears.
+    /// Carries a camera error text; the camera page shows it when it arrives and again when it next
+    /// appears.
     /// </summary>
     public class OnCameraErrorMessage
     {
