@@ -14,7 +14,7 @@ namespace ObviTec
 			Resolver.Resolve<IBridgeRequestDispatcher>();
 			var navigationService = Resolver.Resolve<INavigationService>();
 			navigationService.StartPage = Resolver.Resolve<HomePage>();
-			MainPage = (Page) navigationService.MainPage;
+			MainPage = navigationService.MainPage;
 		}
 
 		protected override void OnStart()

@@ -23,9 +23,7 @@ namespace ObviTec.UI.Commands
             Command = new Command<BookmarkModel>(async bookmark =>
                 {
                     // The bookmark must not be null.
-                    bool serverUrlValid = connectionManager.IsServerUrlValid(bookmark.Url);
-
-                    if (!serverUrlValid)
+                    if (!connectionManager.IsServerUrlValid(bookmark.Url))
                     {
                         // The alert is awaited so the error message is sent only after the user
                         // dismisses it.

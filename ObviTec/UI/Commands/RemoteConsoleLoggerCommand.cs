@@ -17,8 +17,7 @@ namespace ObviTec.UI.Commands
             this.Command = new Command<RemoteConsoleLoggerModel>(
                 model =>
                     {
-                        var logger = Resolver.Resolve<IRemoteLogger>();
-                        logger.Log(model.Message);
+                        Resolver.Resolve<IRemoteLogger>().Log(model.Message);
                     });
         }
     }

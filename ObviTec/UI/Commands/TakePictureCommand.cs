@@ -66,8 +66,7 @@ namespace ObviTec.UI.Commands
                             return;
                         }
 
-                        var bridgeRequestDispatcher = Resolver.Resolve<IBridgeRequestDispatcher>();
-                        bridgeRequestDispatcher.Send<TakePictureBridgeRequest>(new TakePictureModel { Url = filePath });
+                        Resolver.Resolve<IBridgeRequestDispatcher>().Send<TakePictureBridgeRequest>(new TakePictureModel { Url = filePath });
 
                         this.TakePictureCompleted();
                     });

@@ -10,12 +10,12 @@ namespace ObviTec.UI.Commands
     /// </summary>
     public class WebViewGoForwardCommand : CommandBase
     {
-        public WebViewGoForwardCommand(IMessagingService messageService)
+        public WebViewGoForwardCommand(IMessagingService messagingService)
         {
             this.Command = new Command(
                 () =>
                 {
-                    messageService.Send(new WebViewGoForwardMessage());
+                    messagingService.Send(new WebViewGoForwardMessage());
                 });
         }
     }

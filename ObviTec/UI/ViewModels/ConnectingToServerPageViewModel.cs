@@ -68,7 +68,7 @@ namespace ObviTec.UI.ViewModels
             }
 
             this._timeoutService.Cancel(this._connectingTimeoutHandle);
-            this._connectingTimeoutHandle = null; ;
+            this._connectingTimeoutHandle = null;
         }
 
         private void ConnectionTimeout()
