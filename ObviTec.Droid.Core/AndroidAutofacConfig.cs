@@ -18,11 +18,7 @@ namespace ObviTec.Droid.Core
 
             // No lifetime is set, so a new ApplicationService is created on every resolve. Every
             // instance wraps the same application context.
-            builder.Register(c =>
-            {
-                var applicationService = new ApplicationService(applicationContext);
-                return applicationService;
-            }).As<IApplicationService>();
+            builder.Register(c => new ApplicationService(applicationContext)).As<IApplicationService>();
 
             RegisterAdapters(builder);
 
@@ -57,26 +53,16 @@ namespace ObviTec.Droid.Core
             // The lambdas run at resolve time, not while registering. Dependencies such as
             // IMessagingService, IBridgeFactory and AssetUrlTransformer may therefore come from
             // the shared registrations added later.
-            builder.Register(c =>
-            {
-                var androidDevice = new AndroidDevice(c.Resolve<IDeviceAdapter>());
-                return androidDevice;
-            }).As<IPlatformIndependentDevice>().SingleInstance();
+            builder.Register(c => new AndroidDevice(c.Resolve<IDeviceAdapter>()))
+                .As<IPlatformIndependentDevice>().SingleInstance();
 
             // No SingleInstance here, so each consumer gets its own AudioService.
-            builder.Register(c =>
-            {
-                var audioService = new AudioService(c.Resolve<IApplicationService>());
-                return audioService;
-            }).As<IAudioService>();
+            builder.Register(c => new AudioService(c.Resolve<IApplicationService>())).As<IAudioService>();
 
             // Registered only as its concrete type, because the registry below resolves it by that
             // type.
-            builder.Register(c =>
-            {
-                var assetRequestHandler = new AssetRequestHandler(c.Resolve<IFileService>(), c.Resolve<AssetUrlTransformer>());
-                return assetRequestHandler;
-            }).SingleInstance();
+            builder.Register(c => new AssetRequestHandler(c.Resolve<IFileService>(), c.Resolve<AssetUrlTransformer>()))
+                .SingleInstance();
 
             // The registry is a singleton, so the asset handler is added to it exactly once.
             builder.Register(c =>
@@ -87,32 +73,19 @@ namespace ObviTec.Droid.Core
                 return webRequestHandlerRegistry;
             }).As<IWebRequestHandlerRegistry>().SingleInstance();
 
-            builder.Register(c =>
-            {
-                var cookieService = new CookieService(c.Resolve<ICookieManagerAdapter>(), c.Resolve<IConnectionManager>());
-                return cookieService;
-            }).As<ICookieService>().SingleInstance();
+            builder.Register(c => new CookieService(c.Resolve<ICookieManagerAdapter>(), c.Resolve<IConnectionManager>()))
+                .As<ICookieService>().SingleInstance();
 
-            builder.Register(c =>
-            {
-                var cameraService = new CameraService(c.Resolve<ICameraAdapter>(), c.Resolve<IMediaStorageAdapter>(), c.Resolve<IImageAdapter>(), c.Resolve<IApplicationService>());
-                return cameraService;
-            }).As<ICameraService>().SingleInstance();
+            builder.Register(c => new CameraService(c.Resolve<ICameraAdapter>(), c.Resolve<IMediaStorageAdapter>(),
+                c.Resolve<IImageAdapter>(), c.Resolve<IApplicationService>())).As<ICameraService>().SingleInstance();
 
-            builder.Register(c =>
-            {
-                var photoLibrary = new AndroidPhotoLibrary(c.Resolve<IMessagingService>());
-                return photoLibrary;
-            }).As<IPhotoLibrary>().SingleInstance();
+            builder.Register(c => new AndroidPhotoLibrary(c.Resolve<IMessagingService>()))
+                .As<IPhotoLibrary>().SingleInstance();
 
             builder.RegisterType<FileService>().As<IFileService>().SingleInstance();
 
-            builder.Register(c =>
-            {
-                var connectionManager = new AndroidConnectionManager(c.Resolve<IMessagingService>(), c.Resolve<IBridgeFactory>());
-                
-                return connectionManager;
-            }).As<IConnectionManager>().SingleInstance();
+            builder.Register(c => new AndroidConnectionManager(c.Resolve<IMessagingService>(), c.Resolve<IBridgeFactory>()))
+                .As<IConnectionManager>().SingleInstance();
 
             builder.RegisterType<RemoteLogger>().As<IRemoteLogger>().SingleInstance();
         }
