@@ -56,24 +56,24 @@ namespace ObviTec.Droid.Core.Adapters
 
         public string InsertImage(File mediaFile, string name, string description)
         {
-            var context = Application.Context.ContentResolver;
+            var contentResolver = Application.Context.ContentResolver;
 
             // MediaStore copies the image into the gallery and returns a content URI string for
             // the copy.
-            var url = MediaStore.Images.Media.InsertImage(context, mediaFile.ToString(), name, description);
-            var c = context.Query(Uri.Parse(url), null, null, null, null);
+            var url = MediaStore.Images.Media.InsertImage(contentResolver, mediaFile.ToString(), name, description);
+            var cursor = contentResolver.Query(Uri.Parse(url), null, null, null, null);
 
             try
             {
-                c.MoveToNext();
+                cursor.MoveToNext();
 
                 // Returns the filesystem path of the gallery copy, read from the "_data" column,
                 // not the source file path.
-                return c.GetString(c.GetColumnIndex("_data"));
+                return cursor.GetString(cursor.GetColumnIndex("_data"));
             }
             finally
             {
-                c.Close();
+                cursor.Close();
             }
         }
 

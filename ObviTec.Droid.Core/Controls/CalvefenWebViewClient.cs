@@ -23,9 +23,9 @@ namespace ObviTec.Droid.Core.Controls
         /// </summary>
         public override bool ShouldOverrideUrlLoading(Android.Webkit.WebView view, string url)
         {
-            var override_ = !_view.HandleWebRequest(url);
-            Log.Info("CalvefenWebViewClient", "ShouldOverrideUrlLoading: [{0}] {1}", url, override_);
-            return override_;
+            var shouldOverride = !_view.HandleWebRequest(url);
+            Log.Info("CalvefenWebViewClient", "ShouldOverrideUrlLoading: [{0}] {1}", url, shouldOverride);
+            return shouldOverride;
         }
 
         /// <summary>

@@ -335,14 +335,14 @@ namespace ObviTec.Droid.Core.Controls
         private Size GetPreviewSize(int width, int height)
         {
             // For a full-screen view this product can reach millions but stays within int range.
-            int totalAspectRatio = width * height;
+            int viewArea = width * height;
             Size bestSize = Size.Empty;
             int smallestDelta = int.MaxValue;
             
             foreach (var previewSize in _cameraService.SupportedPreviewSizes)
             {
-                int previewAspectRatio = previewSize.Width * previewSize.Height;
-                int delta = System.Math.Abs(totalAspectRatio - previewAspectRatio);
+                int previewArea = previewSize.Width * previewSize.Height;
+                int delta = System.Math.Abs(viewArea - previewArea);
                 if (delta < smallestDelta)
                 {
                     smallestDelta = delta;

@@ -65,15 +65,15 @@ namespace ObviTec.Droid.Core.Services
             return new WebResourceResponse("image/jpeg", null, stream);
         }
         
-        private Stream GetStreamFromPath(string uri)
+        private Stream GetStreamFromPath(string path)
         {
             // The path is read as given, not under the user storage folder.
-            if (!_fileService.Exists(uri, false))
+            if (!_fileService.Exists(path, false))
             {
                 return null;
             }
             
-            return _fileService.OpenReadFileStream(uri, false);
+            return _fileService.OpenReadFileStream(path, false);
         }
 
         /// <summary>
